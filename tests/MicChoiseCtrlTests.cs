@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 using Mic = MicChoiseCtrl.MicChoiseCtrl;
 
@@ -101,5 +102,28 @@ public class MicChoiseCtrlTests
         Assert.Equal(Color.Red, Mouse.Tile(mic, 2, 1).BackColor);
         Assert.Equal(Color.Gray, Mouse.Tile(mic, 8, 1).BackColor);
         Assert.Equal(Color.Green, Mouse.Tile(mic, 0, 1).BackColor);
+    }
+
+    [Fact]
+    public void RebuildOnAShownControlReplacesEveryTile()
+    {
+        using (var form = new Form()) {
+            var mic = new Mic();
+            form.Controls.Add(mic);
+            form.Show();
+            Mouse.Click(mic, 3, 2);
+            var old = Mouse.Surface(mic).Controls.Cast<Control>().ToArray();
+
+            mic.Rows = 6;
+            mic.Cols = 4;
+            mic.Panel_Background = Color.Black;
+
+            Assert.All(old, tile => Assert.True(tile.IsDisposed));
+            var surface = (Mic.Surface)Mouse.Surface(mic);
+            Assert.Equal(new[] { 5, 7, 35 }, new[] { surface.ColumnCount, surface.RowCount, surface.Controls.Count });
+            Assert.Equal(Color.Black, surface.background_);
+            Assert.Equal(new[] { "4", "Mic6" }, new[] { Mouse.Tile(mic, 4, 0).Text, Mouse.Tile(mic, 0, 6).Text });
+            Assert.Empty(mic.GetMicInfo());
+        }
     }
 }

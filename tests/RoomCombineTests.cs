@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using RoomCombineCtrl;
 using Xunit;
 
@@ -160,5 +161,29 @@ public class RoomCombineTests
 
         Assert.Equal(3, room.GetRoomCount());
         Assert.Equal("1", Mouse.Tile(room, 0, 2).Text);
+    }
+
+    [Fact]
+    public void RebuildOnAShownControlReplacesEveryTile()
+    {
+        using (var form = new Form()) {
+            var room = new RoomCombine();
+            form.Controls.Add(room);
+            form.Show();
+            Mouse.Click(room, 0, 0);
+            var old = Mouse.Surface(room).Controls.Cast<Control>().ToArray();
+
+            room.Rows = 3;
+            room.Cols = 5;
+            room.Tiles_Background = Color.White;
+            room.ClickMargin = 2;
+
+            Assert.All(old, tile => Assert.True(tile.IsDisposed));
+            var surface = Mouse.Surface(room);
+            Assert.Equal(new[] { 5, 3, 15 }, new[] { surface.ColumnCount, surface.RowCount, surface.Controls.Count });
+            Assert.All(surface.Controls.Cast<RoomCombine.Tile>(), tile => Assert.Equal(Color.White, tile.BackColor));
+            Assert.Equal(2, ((RoomCombine.Tile)Mouse.Tile(room, 4, 2)).ClickOffset);
+            Assert.Equal(0, room.GetRoomCount());
+        }
     }
 }

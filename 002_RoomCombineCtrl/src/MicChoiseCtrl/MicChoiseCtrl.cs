@@ -291,7 +291,7 @@ namespace MicChoiseCtrl
         protected bool RecreateSurface()
         {
             // Surfaceのコントロール群を明示的に解放
-            foreach (Control ctrl in surface_.Controls)
+            foreach (Control ctrl in new System.Collections.ArrayList(surface_.Controls))
             {
                 // Controls.Clear does not dispose children, so each tile is disposed explicitly
                 // first.

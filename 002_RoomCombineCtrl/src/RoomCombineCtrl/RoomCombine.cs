@@ -135,7 +135,7 @@ namespace RoomCombineCtrl {
         // コントロール再構築
         protected bool RecreateSurface() {
             // サーフェース上の全コントロールを廃棄し、初期化し、初期化する
-            foreach (Control control in surface_.Controls) {
+            foreach (Control control in new System.Collections.ArrayList(surface_.Controls)) {
                 // Tiles are disposed first, then the collection is emptied and the table shrunk to
                 // zero before the surface itself is disposed.
                 control.Dispose();
