@@ -25,9 +25,9 @@ public static class Program
         Thread reader = new Thread(() =>
         {
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while ((line = Console.ReadLine()) != null && (line = line.Trim()) != "quit")
             {
-                ui.Send(state => Run(line.Trim()), null);
+                ui.Send(state => Run(line), null);
             }
             ui.Send(state => Application.ExitThread(), null);
         });
@@ -60,28 +60,25 @@ public static class Program
 
     private static unsafe string Answer(string[] words)
     {
-        string result;
         switch (words[0])
         {
-            case "init": result = m_pObject.init().ToString(); break;
-            case "load": result = m_pObject.load().ToString(); break;
-            case "save": result = m_pObject.save().ToString(); break;
-            case "modify": result = m_pObject.modify().ToString(); break;
-            case "show": result = m_pObject.show().ToString(); break;
-            case "hide": result = m_pObject.hide().ToString(); break;
+            case "init": return m_pObject.init().ToString();
+            case "load": return m_pObject.load().ToString();
+            case "save": return m_pObject.save().ToString();
+            case "modify": return m_pObject.modify().ToString();
+            case "show": return m_pObject.show().ToString();
+            case "hide": return m_pObject.hide().ToString();
             case "handle":
                 uint handle = 0;
                 m_pObject.handle(&handle);
-                result = handle.ToString();
-                break;
+                return handle.ToString();
             case "set":
             case "add":
             case "del":
             case "notify":
                 if (words.Length < 3)
                 {
-                    result = "usage: " + words[0] + " KEY VALUE";
-                    break;
+                    return "usage: " + words[0] + " KEY VALUE";
                 }
                 fixed (byte* key = Bytes(words[1]), value = Bytes(words[2]))
                 {
@@ -91,11 +88,9 @@ public static class Program
                         : words[0] == "add" ? m_pObject.dadd(k, v)
                         : words[0] == "del" ? m_pObject.ddel(k, v)
                         : m_pObject.dnotify(k, v);
-                    result = done.ToString();
+                    return done.ToString();
                 }
-                break;
-            default: result = "unknown command"; break;
+            default: return "unknown command";
         }
-        return result;
     }
 }
