@@ -23,7 +23,7 @@ static class Mouse
         return Surface(control).GetControlFromPosition(col, row);
     }
 
-    static void Raise(Control tile, string name, int x, int y)
+    public static void Raise(Control tile, string name, int x, int y)
     {
         typeof(Control).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
             .Invoke(tile, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });

@@ -38,6 +38,14 @@ public class RoomCombineTests
 
         Assert.Equal(1, room.GetRoomCount());
         Assert.Equal(new[] { "1", "1", "1", "" }, Texts(room, new Point(0, 0), new Point(1, 0), new Point(1, 1), new Point(0, 1)));
+
+        // A release near the top-left corner of a tile the drag entered is no click on it.
+        var corner = new RoomCombine();
+        Mouse.Raise(Mouse.Tile(corner, 0, 0), "OnMouseDown", 20, 20);
+        Mouse.Raise(Mouse.Tile(corner, 0, 0), "OnMouseMove", 40, 40);
+        Mouse.Raise(Mouse.Tile(corner, 1, 0), "OnMouseMove", 40, 40);
+        Mouse.Raise(Mouse.Tile(corner, 1, 0), "OnMouseUp", 2, 2);
+        Assert.Equal(new[] { "1", "1" }, Texts(corner, new Point(0, 0), new Point(1, 0)));
     }
 
     [Fact]

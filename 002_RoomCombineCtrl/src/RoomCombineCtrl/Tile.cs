@@ -82,7 +82,7 @@ namespace RoomCombineCtrl {
 
                     case MouseButtons.Left:
                         // Release within the margin of the press on this same tile counts as a
-                        // click. Tiles entered during a drag have pick_ at (-1,-1).
+                        // click. Tiles entered during a drag have pick_ at (-1,-1) and never hit.
                         if (HitTest(new Point(e.X, e.Y))) {
                             Invert( Pos );
                         }
@@ -164,9 +164,9 @@ namespace RoomCombineCtrl {
                 var margin = ClickOffset;
                 // A square of side 2 × margin centred on the press; Rectangle.Contains excludes
                 // the right and bottom edges. A press at (20,20) with margin 8 accepts x and y
-                // from 12 to 27.
+                // from 12 to 27. No press recorded, (-1,-1), gives no hit.
                 var rect = new Rectangle(pick_.X - margin, pick_.Y - margin, margin * 2, margin * 2);
-                return rect.Contains(click);
+                return pick_.X >= 0 && rect.Contains(click);
             }
 
 
