@@ -72,6 +72,12 @@ public class RoomCombineTests
         Assert.Equal(1, room.GetRoomCount());
         Assert.Equal(new[] { "", "", "1" }, Texts(room, new Point(0, 0), new Point(1, 0), new Point(3, 3)));
         Assert.Equal(room.Tiles_Background, Mouse.Tile(room, 1, 0).BackColor);
+
+        // Removing during a press on an empty tile removes nothing.
+        var tile = (RoomCombine.Tile)Mouse.Tile(room, 2, 2);
+        Mouse.Raise(tile, "OnMouseDown", 20, 20);
+        tile.Deallocate(tile.Pos);
+        Assert.Equal(new[] { "1" }, Texts(room, new Point(3, 3)));
     }
 
     [Fact]

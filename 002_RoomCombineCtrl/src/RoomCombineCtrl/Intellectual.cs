@@ -875,14 +875,15 @@ namespace RoomCombineCtrl {
                     UpdateTile(search);
                 };
 
-                // Neutral (clicked on an empty tile) is 9, so no room is detached.
+                // Neutral (clicked on an empty tile) is 9, so no room is detached and no position
+                // cleared.
                 var room = infos_[pos.X, pos.Y].Assign;
                 if (room < (int)Group.limit) {
                     var info = colorful_[room];
                     info.Detachs(Deallocate);
+                    express_.ClearPosition(room);
                 }
 
-                express_.ClearPosition(room);
                 // In automatic mode with sorting off, this pushes the freed display slot behind
                 // the remaining rooms.
                 express_.SetStuffPosition(room);
