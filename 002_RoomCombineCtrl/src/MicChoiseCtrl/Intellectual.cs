@@ -234,7 +234,8 @@ namespace MicChoiseCtrl
                     else if (RoomCount >= c)
                     {
                         // Enabled cells keep their kind of state: a disabled cell becomes neutral
-                        // again, a room stays a room, and a choise cell stays choise.
+                        // again, a room stays a room, and a choise cell stays choise. A former
+                        // title or header cell becomes neutral.
                         int assign = this.infos_[c, r].Assign;
                         if (assign == (int)Group.disable || assign == (int)Group.neutral)
                         {
@@ -249,6 +250,10 @@ namespace MicChoiseCtrl
                         else if (assign == (int)Group.choise)
                         {
                             this.infos_[c, r].Assign = (int)Group.choise;
+                        }
+                        else
+                        {
+                            this.infos_[c, r].Assign = (int)Group.neutral;
                         }
                         UpdateTile(new Point(c, r));
                     }

@@ -26,8 +26,10 @@ namespace MicChoiseCtrl
                 TableLayoutCellPaintEventArgs e)
             {
                 // Tiles keep a 1-pixel margin, so this fill shows between them as the grid lines.
-                e.Graphics.FillRectangle(
-                    new SolidBrush(this.background_), e.CellBounds);
+                using (SolidBrush brush = new SolidBrush(this.background_))
+                {
+                    e.Graphics.FillRectangle(brush, e.CellBounds);
+                }
             }
 
         //-------------------------

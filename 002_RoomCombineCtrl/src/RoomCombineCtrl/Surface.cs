@@ -30,7 +30,9 @@ namespace RoomCombineCtrl {
             // サーフェースのセルペイント
             private void SurfaceCellPaint(object sender, TableLayoutCellPaintEventArgs e) {
                 // Each tile has a 1 px margin, so this fill shows through as the grid lines.
-                e.Graphics.FillRectangle(new SolidBrush(background_), e.CellBounds);
+                using (var brush = new SolidBrush(background_)) {
+                    e.Graphics.FillRectangle(brush, e.CellBounds);
+                }
             }
 
 
