@@ -13,19 +13,15 @@ public class wrapper : Designer.IObject, IDisposable
     {
         m_pParent = pParent;
         // The designer gets this wrapper as its IObject, so it can reach the host through it.
-        m_pDesigner = new DesignerMain((Designer.IObject)this, system_no, new string(pWorkPath));
+        m_pDesigner = new DesignerMain(this, system_no, new string(pWorkPath));
     }
     private void ReleaseDesigner()
     {
         DesignerMain designer = m_pDesigner;
         // Clearing the field after disposal makes a second release a no-op.
-        if ((designer != null))
+        if (designer != null)
         {
-            IDisposable disposable = (object)designer as IDisposable;
-            if ((disposable != null))
-            {
-                disposable.Dispose();
-            }
+            designer.Dispose();
             m_pDesigner = null;
         }
     }
@@ -157,12 +153,12 @@ public class wrapper : Designer.IObject, IDisposable
     {
         // Only a nonzero pointer is passed on. The caller's slot is then set to 0, so a repeated
         // call on the same slot does nothing.
-        uint loop = ((uint)(*((int*)data)));
-        if (loop != 0)
+        uint block = (uint)*(int*)data;
+        if (block != 0)
         {
-            Module1.kf(loop);
+            Module1.kf(block);
 
-            *((int*)data) = 0;
+            *(int*)data = 0;
         }
 
         return true;
