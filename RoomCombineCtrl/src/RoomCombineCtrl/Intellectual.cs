@@ -150,10 +150,10 @@ namespace RoomCombineCtrl {
                     // オーナーを設定
                     owner_ = owner;
                     // メモリ確保
-                    infos_ = new Store[8];
+                    infos_ = new Store[(int) Group.limit];
                     // The array starts with the identity mapping: display slot i holds real room
                     // i.
-                    for( var index=0; index < 8; ++index ) {
+                    for( var index=0; index < (int) Group.limit; ++index ) {
                         infos_[index] = new Store(index);
                     }
                 }
@@ -164,13 +164,13 @@ namespace RoomCombineCtrl {
                     // メモリ解放
                     if( infos_ != null ) {
                         // Resets to the identity mapping with no recorded positions.
-                        for( var index = 0; index < 8; ++index ) {
+                        for( var index = 0; index < (int) Group.limit; ++index ) {
                             infos_[index] = null;
                         }
                     }
                     // メモリ確保
-                    infos_ = new Store[8];
-                    for( var index = 0; index < 8; ++index ) {
+                    infos_ = new Store[(int) Group.limit];
+                    for( var index = 0; index < (int) Group.limit; ++index ) {
                         infos_[index] = new Store(index);
                     }
 
@@ -266,7 +266,7 @@ namespace RoomCombineCtrl {
                     // forward past every positioned store, so later rooms each move up one number.
                     // For example, clearing A in [A,B,C] gives [B,C,A].
                     if (!owner_.NumberingMode && !(owner_.IsValidSort)) {
-                        for (var index = GetDisplyIndex(room); index + 1 < 8; ++index) {
+                        for (var index = GetDisplyIndex(room); index + 1 < (int) Group.limit; ++index) {
                             var hit = false;
                             var mid = infos_[index + 1].Position;
                             hit = (mid.X != -1) && (infos_[index + 1].Position.Y != -1);
@@ -299,7 +299,7 @@ namespace RoomCombineCtrl {
                 protected void UpdateTiles() {
                     // Repaints only tiles still in a room; freed tiles are repainted by the
                     // Detachs callback in RoomDeallocate.
-                    for (var index = 0; index < 8; ++index) {
+                    for (var index = 0; index < (int) Group.limit; ++index) {
                         var info = owner_.colorful_[index];
                         UpdateView query = (search) => {
                             owner_.UpdateTile(search);
@@ -314,7 +314,7 @@ namespace RoomCombineCtrl {
                     // A linear search over the 8 slots; neutral (9) means no store holds that real
                     // room.
                     var result = (int) Group.neutral;
-                    for (var index = 0; index < 8; ++index) {
+                    for (var index = 0; index < (int) Group.limit; ++index) {
                         if (real == infos_[index].GetRealRoom()) {
                             result = index;
                             break;
@@ -527,13 +527,13 @@ namespace RoomCombineCtrl {
                 // ラベル色の初期化
                 if (labels_ == null) {
                     // 10 entries cover room1 to room8 and neutral at index 9.
-                    labels_ = new Color[10];
+                    labels_ = new Color[(int) Group.sentry];
                     SetDefaultTextColors(labels_);
                 }
 
                 // 部屋割りの機能サポートのための部屋の色情報の初期化
                 if (colors_ == null) {
-                    colors_ = new Color[10];
+                    colors_ = new Color[(int) Group.sentry];
                     SetDefaultBkColors(colors_);
                 }
 
@@ -773,7 +773,7 @@ namespace RoomCombineCtrl {
             public int GetEnableRoomCount() {
 
                 var cntr = 0;
-                for(var index = 0; index < 8; ++index) {
+                for(var index = 0; index < (int) Group.limit; ++index) {
                     if (!colorful_[index].IsEmpty() ) {
                         ++cntr;
                     }

@@ -269,8 +269,7 @@ namespace RoomCombineCtrl {
         public Dictionary<int, List<Point>> GetRoomInfo() {
 
             var dict = new Dictionary<int, List<Point>>();
-            // 8 equals Group.limit, the number of room slots.
-            for( var room = 0; room < 8; ++room) {
+            for( var room = 0; room < (int) Intellectual.Group.limit; ++room) {
 
                 // 部屋の位置情報を取得し
                 var position = new List<Point>();
