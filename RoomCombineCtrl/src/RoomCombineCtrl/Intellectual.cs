@@ -232,8 +232,6 @@ namespace RoomCombineCtrl {
                 // 部屋の表示位置情報を返す
                 public Point GetPosition( int room ) {
 
-                    var leftTop = owner_.colorful_[ room ].GetLeftTop();
-
                     // Reads the position stored under the room's display slot.
                     return infos_[GetDisplyIndex(room)].Position;
 
@@ -267,9 +265,8 @@ namespace RoomCombineCtrl {
                     // For example, clearing A in [A,B,C] gives [B,C,A].
                     if (!owner_.NumberingMode && !(owner_.IsValidSort)) {
                         for (var index = GetDisplyIndex(room); index + 1 < (int) Group.limit; ++index) {
-                            var hit = false;
                             var mid = infos_[index + 1].Position;
-                            hit = (mid.X != -1) && (infos_[index + 1].Position.Y != -1);
+                            var hit = (mid.X != -1) && (mid.Y != -1);
                             hit |= (!hit && (infos_[index + 0].GetRealRoom() > infos_[index + 1].GetRealRoom()));
                             if (hit) {
                                 Utilities.Swap(ref infos_[index + 0], ref infos_[index + 1]);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -279,7 +278,7 @@ namespace RoomCombineCtrl {
                 position.AddRange(maven_.GetPositions(room));
 
                 // 位置情報が登録されていたら
-                if( Enumerable.Count(position) > 0 ) {
+                if( position.Count > 0 ) {
                     // 辞書に追加する
                     dict[maven_.GetDisplyRoom(room)] = position;
                 }
