@@ -693,10 +693,10 @@ namespace RoomCombineCtrl {
             // 部屋のキャプションテキストを返す（Binding interface）
             public string GetCaption(Point pos) {
 
-                int num = infos_[pos.X, pos.Y].Assign;
+                int room = infos_[pos.X, pos.Y].Assign;
                 // Uses the real room number; tiles are created while still neutral, so this gives
                 // an empty caption. Later captions come from Presentment by display slot.
-                return (num == (int) Group.neutral ) ? "" : (num + 1).ToString();
+                return (room == (int) Group.neutral ) ? "" : (room + 1).ToString();
 
             }
 
@@ -866,7 +866,7 @@ namespace RoomCombineCtrl {
             protected void RoomDeallocate(Point pos) {
 
                 // タイル状態のアップデート
-                UpdateView Deallocate = search => {
+                UpdateView resetTile = search => {
                     // Runs once per removed tile to reset and repaint it.
                     infos_[search.X, search.Y].Assign = (int)Group.neutral;
                     UpdateTile(search);
@@ -877,7 +877,7 @@ namespace RoomCombineCtrl {
                 var room = infos_[pos.X, pos.Y].Assign;
                 if (room < (int)Group.limit) {
                     var info = colorful_[room];
-                    info.Detachs(Deallocate);
+                    info.Detachs(resetTile);
                     express_.ClearPosition(room);
                 }
 
