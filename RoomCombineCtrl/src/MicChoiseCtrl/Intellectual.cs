@@ -302,12 +302,12 @@ namespace MicChoiseCtrl
                 for (int c = (ColHeader) ? 1 : 0; c < this.infos_.GetLength(0); c++)
                 {
                     // With the header column and RoomCount = 3, the scan covers columns 1–3 only.
-                    int r_count = (ColHeader) ? this.RoomCount + 1 : this.RoomCount;;
+                    int r_count = (ColHeader) ? this.RoomCount + 1 : this.RoomCount;
                     if (c >= r_count) break;
                     if (IsAssigned(new Point(c, r)))
                     {
                         contains = true;
-                        break;;
+                        break;
                     }
                 }
                 if (contains == false)
@@ -396,7 +396,7 @@ namespace MicChoiseCtrl
                                 // The row is swept across the enabled rooms only. The target gets
                                 // its room and every other cell becomes neutral, so each
                                 // microphone holds one room.
-                                int r_count = (ColHeader) ? this.RoomCount + 1 : this.RoomCount;;
+                                int r_count = (ColHeader) ? this.RoomCount + 1 : this.RoomCount;
                                 if (c >= r_count) break;
                                 int r = pos.Y;
                                 int assign = (int)Group.neutral;
